@@ -1,0 +1,48 @@
+using System;
+using Boo.Lang.Runtime;
+using UnityEngine;
+
+[Serializable]
+public class DayNightScript : MonoBehaviour
+{
+    private GameSettingsScript settings;
+    
+    [NonSerialized]
+    public static int playerScore;
+    
+    private bool fading;
+    
+    private int fadeSkyAtScore;
+    
+    public virtual void Awake()
+    {
+        settings = ((GameSettingsScript) GameObject.Find("GameSettings").GetComponent(typeof(GameSettingsScript)));
+        fadeSkyAtScore = settings.fadeSkyAtScore;
+    }
+    
+    public virtual void Update()
+    {
+        if (!fading)
+        {
+            // Exact equality, so the fade fires once when the score lands on the threshold; a jump
+            // past it (a rocket adds several points) skips it.
+            if (settings.playerScore == fadeSkyAtScore)
+            {
+                fade();
+            }
+            
+            return;
+        }
+        else
+        {
+            fading = true;
+        }
+    }
+    
+    public virtual void fade()
+    {
+        animation.Play("BlendTexture");
+        // Latches the fade so the animation starts only once per scene load.
+        fading = true;
+    }
+}
