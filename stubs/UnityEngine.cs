@@ -336,7 +336,7 @@ namespace UnityEngine
 
         public static void Reset()
         {
-            roots.Clear();
+            roots.ToList().ForEach(r => r.Remove());
             routines.Clear();
             later.Clear();
             time = 0;
@@ -344,6 +344,7 @@ namespace UnityEngine
             Application.loadedLevelName = null;
             Time.timeScale = 1;
             GUI.drawn.Clear();
+            GUI.tapped = null;
             iPhoneKeyboard.current = null;
             Input.acceleration = Vector3.zero;
             Input.axes.Clear();
