@@ -315,7 +315,7 @@ namespace UnityEngine
 
     public static class Engine
     {
-        public const float frameTime = 1f / 60;
+        internal const float frameTime = 1f / 60;
 
         // The scenes that Application.LoadLevel loads: each builds its objects and returns its roots.
         public static readonly Dictionary<string, Func<GameObject[]>> scenes = new Dictionary<string, Func<GameObject[]>>();
