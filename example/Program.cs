@@ -184,9 +184,10 @@ public static class Program
             return;
         }
 
+        float top = BinTop();
         foreach (Collider collider in Object.FindObjectsOfType(typeof(Collider)))
         {
-            if (!collider.isTrigger && collider.transform.position.y < BinTop() && binned.Add(collider))
+            if (!collider.isTrigger && collider.transform.position.y < top && binned.Add(collider))
             {
                 bin.gameObject.SendMessage("OnTriggerEnter", collider);
             }
