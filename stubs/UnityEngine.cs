@@ -624,7 +624,7 @@ namespace UnityEngine
     {
         public static void PlayClipAtPoint(AudioClip clip, Vector3 position)
         {
-            Console.WriteLine("sound " + clip.name);
+            Console.WriteLine("sound " + clip.name + " at " + position);
         }
     }
 

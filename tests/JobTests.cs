@@ -80,6 +80,7 @@ public class JobTests : Play
         Start("wait 1\ntap btnStartgame\nland 1\nland 2\nland 2\npass 3\nland 3");
         Assert.Equal(new[] { "0", "0", "100", "100", "100", "200" }, Scores());
         Assert.Equal(4, Count("sound jump"));
+        Assert.Contains("sound jump at " + Player + "\n", output);
         Assert.Equal(20, GameObject.Find("player_character").rigidbody.velocity.y, 0.01f);
     }
 
@@ -114,6 +115,7 @@ public class JobTests : Play
     {
         GameObject star = null;
         bool kept = false;
+        Vector3 at = Vector3.zero;
         IEnumerable<string> Commands()
         {
             foreach (string command in Enter(() => Listed("star").Count > 0))
@@ -122,6 +124,7 @@ public class JobTests : Play
             }
 
             star = Listed("star")[0];
+            at = star.transform.position;
             yield return "grab " + Number(star);
             kept = star;
             yield return "wait 0.5";
@@ -131,13 +134,14 @@ public class JobTests : Play
         Assert.True(kept);
         Assert.False(star);
         Assert.Equal("500", Scores().Last());
-        Assert.Contains("sound star\nanimation StarPickedUp on star_trigger", output);
+        Assert.Contains("sound star at " + at + "\nanimation StarPickedUp on star_trigger", output);
     }
 
     [Fact]
     public void RocketBoostsOnceForItsLengthThenAllReturns()
     {
         bool snapped = false;
+        Vector3 at = Vector3.zero;
         IEnumerable<string> Commands()
         {
             foreach (string command in Enter(() => Listed("rocket").Count > 1))
@@ -146,6 +150,7 @@ public class JobTests : Play
             }
 
             GameObject second = Listed("rocket")[1];
+            at = Player;
             yield return "grab " + Number(Listed("rocket")[0]);
             yield return "wait 1";
             yield return "grab " + Number(second);
@@ -159,7 +164,7 @@ public class JobTests : Play
         Start(Commands());
         Assert.True(snapped);
         Assert.Equal(5 + 5 + 1 + 1, Settings.playerScore);
-        Assert.Equal(1, Count("sound rocket"));
+        Assert.Equal(1, Count("sound rocket at " + at));
         Assert.Equal(2, Count("particles off"));
         Assert.Equal(1, Count("sound jump"));
         Assert.Equal(0.5f, ((CameraScript) GameObject.Find("GameCam").GetComponent(typeof(CameraScript))).smoothTime);

@@ -24,9 +24,9 @@ public class DayNightScript : MonoBehaviour
     {
         if (!fading)
         {
-            // Exact equality, so the fade fires once when the score lands on the threshold; a jump
-            // past it (a rocket adds several points) skips it.
-            if (settings.playerScore == fadeSkyAtScore)
+            // The fade fires once when the score reaches the threshold, also when a pickup jumps
+            // past it.
+            if (settings.playerScore >= fadeSkyAtScore)
             {
                 fade();
             }

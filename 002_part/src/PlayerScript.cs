@@ -81,7 +81,7 @@ public class PlayerScript : MonoBehaviour
     
     private IEnumerator RocketPowerBoost()
     {
-        AudioSource.PlayClipAtPoint(soundRocket, Vector3.zero);
+        AudioSource.PlayClipAtPoint(soundRocket, transform.position);
         var cameraScript = ((CameraScript) GameObject.Find("GameCam").GetComponent(typeof(CameraScript)));
         // Snap the camera to the player while boosting.
         cameraScript.smoothTime = 0;
@@ -165,7 +165,7 @@ public class PlayerScript : MonoBehaviour
     {
         if (!hasBoost)
         {
-            AudioSource.PlayClipAtPoint(soundJump, Vector3.zero);
+            AudioSource.PlayClipAtPoint(soundJump, transform.position);
             // Zeroing velocity first gives every bounce the same height however fast the player
             // was falling.
             rigidbody.velocity = Vector3.zero;

@@ -119,7 +119,7 @@ public class SpawnDestroyScript : MonoBehaviour {
 			{
 				// Check if we are spawning platforms which move as the pickup might not spawn under the player.
 				// Also make sure we are not spawning on the first platform.
-				if(tempPlatform.GetComponent(typeof(HorizontalPlatform)) == null && i != 0 && Random.Range(0,100) <= powerupSpawnRate)
+				if(tempPlatform.GetComponent(typeof(HorizontalPlatform)) == null && i != 0 && Random.Range(0,100) < powerupSpawnRate)
 				{
 					// Prevent having a high density of powerups
 					previousSpawnedPickup = true;

@@ -18,9 +18,8 @@ public class StarPowerupScript : MonoBehaviour
 	{
 		if(other.gameObject.name == "player_character")
 		{
-			// Played at the world origin rather than the star, so volume does not depend on camera
-			// distance.
-			AudioSource.PlayClipAtPoint(soundStar, Vector3.zero); // Play sound
+			// Played at the star, so it is heard from where it was picked up however high that is.
+			AudioSource.PlayClipAtPoint(soundStar, transform.position); // Play sound
 			
 			animation.Play("StarPickedUp"); // Play animation
 			// The parent collider goes immediately so the star cannot be collected twice during
