@@ -259,11 +259,11 @@ public static class Program
             case "pass" when target != null:
                 player.transform.position = target.transform.position + new Vector3(0, 0.3f, 0);
                 player.SendMessage("OnTriggerEnter", target.collider);
-                ((Component) player.GetComponentInChildren(typeof(BoostPlatformCheck))).gameObject.SendMessage("OnTriggerEnter", target.collider);
+                player.GetComponentInChildren(typeof(BoostPlatformCheck)).gameObject.SendMessage("OnTriggerEnter", target.collider);
                 player.SendMessage("OnTriggerExit", target.collider);
                 break;
             case "grab" when target != null:
-                ((Component) target.GetComponentInChildren(typeof(MonoBehaviour))).gameObject.SendMessage("OnTriggerEnter", player.collider);
+                target.GetComponentInChildren(typeof(MonoBehaviour)).gameObject.SendMessage("OnTriggerEnter", player.collider);
                 break;
             case "fall" when player != null:
                 player.transform.position = new Vector3(player.transform.position.x, BinTop() - 1, 0);

@@ -27,7 +27,7 @@ public class BoostPlatformCheck : MonoBehaviour
         // Only objects on layer 8 count as platforms; other triggers are logged and ignored.
         if (collisionInfo.gameObject.layer == 8)
         {
-            int objectId = ((int) collisionInfo.gameObject.GetInstanceID());
+            int objectId = collisionInfo.gameObject.GetInstanceID();
             var settings = ((GameSettingsScript) GameObject.Find("GameSettings").GetComponent(typeof(GameSettingsScript)));
             int platformCount = settings.platformCount;
             // Only the last platformCount ids are searched, so a platform touched long ago can

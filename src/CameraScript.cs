@@ -90,7 +90,7 @@ public class CameraScript : MonoBehaviour
         GUI.DrawTexture(new Rect(0, 0, Screen.width, 110), backgroundImage);
         // Centres a 280-unit-wide layout: 140 scaled units left of screen centre, then everything
         // drawn in native units.
-        GUI.matrix = Matrix4x4.TRS(new Vector3(((float) (Screen.width / 2)) - (140 * GUIsF.x), GUIsF.y, 0), Quaternion.identity, GUIsF);
+        GUI.matrix = Matrix4x4.TRS(new Vector3((Screen.width / 2) - (140 * GUIsF.x), GUIsF.y, 0), Quaternion.identity, GUIsF);
         // The stored score counts platforms; the display multiplies it, e.g. 7 platforms show 700.
         GUI.Label(new Rect(-60, 18, 150, 150), RuntimeServices.op_Addition(string.Empty, playerScore * scoreMultiplier));
         if (GUI.Button(new Rect(255, 18, 120, 70), btnMenu))

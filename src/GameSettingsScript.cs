@@ -90,6 +90,6 @@ public class GameSettingsScript : MonoBehaviour
     
     public virtual void AddScore(int additive)
     {
-        playerScore = ((int) (playerScore + additive));
+        playerScore = playerScore + additive;
     }
 }

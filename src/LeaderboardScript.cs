@@ -78,7 +78,7 @@ public class LeaderboardScript : MonoBehaviour
     {
         GUI.skin = style;
         GUI.DrawTexture(new Rect(0, 0, Screen.width, Screen.height), backgroundImage);
-        GUI.matrix = Matrix4x4.TRS(new Vector3(((float) (Screen.width / 2)) - (140 * GUIsF.x), GUIsF.y, 0), Quaternion.identity, GUIsF);
+        GUI.matrix = Matrix4x4.TRS(new Vector3((Screen.width / 2) - (140 * GUIsF.x), GUIsF.y, 0), Quaternion.identity, GUIsF);
         // Stays null when no slot has a non-zero score, which shows the fallback text.
         if (nameToString != null)
         {

@@ -49,7 +49,7 @@ public class MenuScript : MonoBehaviour
         GUI.skin = style;
         GUI.DrawTexture(new Rect(0, 0, Screen.width, Screen.height), backgroundImage);
         // Button rects are in native units and scaled through this matrix.
-        GUI.matrix = Matrix4x4.TRS(new Vector3(((float) (Screen.width / 2)) - (140 * GUIsF.x), GUIsF.y, 0), Quaternion.identity, GUIsF);
+        GUI.matrix = Matrix4x4.TRS(new Vector3((Screen.width / 2) - (140 * GUIsF.x), GUIsF.y, 0), Quaternion.identity, GUIsF);
         if (GUI.Button(new Rect(-20, 320, 350, 100), btnStartgame))
         {
             Application.LoadLevel("Game");

@@ -157,7 +157,7 @@ public class PlayerScript : MonoBehaviour
                 moveDirection.Normalize();
             }
             
-            transform.Translate((moveDirection * ((float) moveSpeed)));
+            transform.Translate(moveDirection * moveSpeed);
         }
     }
     
@@ -176,7 +176,7 @@ public class PlayerScript : MonoBehaviour
                 return;
             }
             
-            int objectId = ((int) collisionInfo.gameObject.GetInstanceID());
+            int objectId = collisionInfo.gameObject.GetInstanceID();
             int platformCount = settings.platformCount;
             if (this.collided.length < platformCount)
             {

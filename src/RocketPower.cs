@@ -22,8 +22,8 @@ public class RocketPower : MonoBehaviour
             animation.Play("JetpackPickedup");
             // Both colliders go at once so the pickup cannot trigger twice during the half-second
             // animation before the parent is destroyed.
-            Destroy(((Collider) transform.parent.gameObject.GetComponent(typeof(Collider))));
-            Destroy(((Collider) GetComponent(typeof(Collider))));
+            Destroy(transform.parent.gameObject.GetComponent(typeof(Collider)));
+            Destroy(GetComponent(typeof(Collider)));
             Destroy(transform.parent.gameObject, 0.5f);
             settings.AddScore(rocketScore);
             // Assumes the collider carrying the player name also has PlayerScript on it.

@@ -24,7 +24,7 @@ public class StarPowerupScript : MonoBehaviour
 			animation.Play("StarPickedUp"); // Play animation
 			// The parent collider goes immediately so the star cannot be collected twice during
 			// the half-second pickup animation.
-			Destroy((Collider)transform.parent.gameObject.GetComponent(typeof(Collider))); // Destroy parent collider
+			Destroy(transform.parent.gameObject.GetComponent(typeof(Collider))); // Destroy parent collider
 			Destroy(transform.parent.gameObject, 0.5f); // Destroy parent gameObject
 			
 			settings.AddScore(starScore); // Update score
