@@ -89,7 +89,7 @@ public class PlayerScript : MonoBehaviour
         // While boosting the player flies through platforms, and the child trigger does the
         // scoring instead.
         Physics.IgnoreLayerCollision(9, 8, true);
-        rigidbody.AddForce(new Vector3(0, 0, 0), ForceMode.VelocityChange);
+        rigidbody.AddForce(Vector3.zero, ForceMode.VelocityChange);
         leftParticle.enableEmission = true;
         rightParticle.enableEmission = true;
         boostScoreCheck.gameObject.SetActive(true);

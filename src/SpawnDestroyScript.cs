@@ -48,7 +48,7 @@ public class SpawnDestroyScript : MonoBehaviour {
 	void Start () 
 	{
 		rotation.eulerAngles = new Vector3(270,0,0);
-		rotationPowerup.eulerAngles = new Vector3(0,0,0);
+		rotationPowerup.eulerAngles = Vector3.zero;
 	
 		for(int n = 0; n < platformCount; n++)
 			SpawnPlatform();	
