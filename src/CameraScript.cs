@@ -79,9 +79,9 @@ public class CameraScript : MonoBehaviour
         
         // A smoothTime of 0 (set during a rocket boost) makes the camera snap to the player.
         float posY = Mathf.SmoothDamp(thisTransform.position.y, target.position.y, ref velocity.y, RuntimeServices.UnboxSingle(smoothTime));
-        var posX = thisTransform.position;
-        posX.y = posY;
-        thisTransform.position = posX;
+        var position = thisTransform.position;
+        position.y = posY;
+        thisTransform.position = position;
     }
     
     public virtual void OnGUI()
